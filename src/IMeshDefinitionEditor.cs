@@ -1,0 +1,6 @@
+namespace LANNOLOR.Amelia.Flooding
+{
+    public interface IMeshDefinitionEditor
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace LANNOLOR.Amelia.Flooding.Interface.Constants
+{
+    public class WorkspaceNames
+    {
+    }
+}
