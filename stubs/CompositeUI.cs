@@ -396,7 +396,7 @@ namespace Microsoft.Practices.CompositeUI.WinForms
             if (!_windows.TryGetValue(smartPart, out window))
             {
                 var control = (Control)smartPart;
-                window = new Form { MdiParent = _parent };
+                window = new Form { MdiParent = _parent, Width = 640, Height = 480 };
                 var provider = smartPart as ISmartPartInfoProvider;
                 if (provider != null)
                     window.Text = provider.GetSmartPartInfo(typeof(SmartPartInfo)).Title;

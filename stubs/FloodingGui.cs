@@ -177,15 +177,19 @@ namespace LANNOLOR.Flooding.GUI.Flow2DBoundaryEditor
         }
 
         /// <summary>
-        /// Selects the boundary's row without raising the grid's events.
+        /// Selects the boundary's row, or no row for an object that has none, without raising the
+        /// grid's events.
         /// </summary>
         public void SyncWhenBoundarySelectChanged(object obj)
         {
             int index = _rows.IndexOf(obj);
-            if (index < 0)
-                return;
             _syncing = true;
-            _rows.Position = index;
+            _grid.ClearSelection();
+            if (index >= 0)
+            {
+                _rows.Position = index;
+                _grid.Rows[index].Selected = true;
+            }
             _syncing = false;
         }
 
