@@ -235,9 +235,7 @@ namespace Microsoft.Practices.CompositeUI.EventBroker
 
     public enum PublicationScope
     {
-        Global,
-        WorkItem,
-        Descendants
+        Global
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]

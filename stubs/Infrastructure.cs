@@ -73,14 +73,12 @@ namespace LANNOLOR.Amelia.Infrastructure.Interface
         }
     }
 
-    public class EventArgs<T> : EventArgs
+    public class EventArgs<T> : Microsoft.Practices.CompositeUI.Utility.DataEventArgs<T>
     {
         public EventArgs(T data)
+            : base(data)
         {
-            Data = data;
         }
-
-        public T Data { get; private set; }
     }
 
     public static class Topics
