@@ -321,10 +321,11 @@ namespace Microsoft.Practices.CompositeUI.EventBroker
 
             public void Invoke(object sender, EventArgs e)
             {
+                SendOrPostCallback call = delegate { Handler.Invoke(Subscriber, new object[] { sender, e }); };
                 if (UserInterface == null || Thread.CurrentThread == UserInterfaceThread)
-                    Handler.Invoke(Subscriber, new object[] { sender, e });
+                    call(null);
                 else
-                    UserInterface.Send(delegate { Handler.Invoke(Subscriber, new object[] { sender, e }); }, null);
+                    UserInterface.Send(call, null);
             }
         }
     }
