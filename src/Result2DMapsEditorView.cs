@@ -42,7 +42,14 @@ namespace LANNOLOR.Amelia.Flooding
 			{
 				if (_presenter != null)
 				{
+					_presenter.FloodingDataContainer.Domain2DTypeChanged -= FloodingDataContainer_Domain2DTypeChanged;
 					_presenter.Dispose();
+				}
+				// The editor not in the panel is not disposed with it.
+				if (_result2DMapsEditor != null)
+				{
+					_result2DMapsEditor.Dispose();
+					_result2DFMMapsEditor.Dispose();
 				}
 
 				components.Dispose();
@@ -162,18 +169,18 @@ namespace LANNOLOR.Amelia.Flooding
             // changed while the view was cleared.
             this.splitContainerLeftRight.Panel1.Controls.Clear();
             _presenter.FloodingDataContainer.Domain2DTypeChanged += FloodingDataContainer_Domain2DTypeChanged;
+            // Both providers are reloaded, so either editor shows the current lists when a later
+            // type change swaps it in.
+            Result2DFMMapsDataProvider fmDataProvider = (Result2DFMMapsDataProvider)this._result2DFMMapsEditor.DataProvider;
+            fmDataProvider.ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21FMContainer.ResultSpec.Result2DMapList);
+            Result2DMapsDataProvider dataProvider = (Result2DMapsDataProvider)this._result2DMapsEditor.DataProvider;
+            dataProvider.ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21Container.ResultSpec.Result2DMapList);
             if (_presenter.FloodingDataContainer.Domain2DType == DomainType2D.Flexible)
             {
-                // Only the provider for the visible editor is reloaded; the other one keeps its
-                // earlier data until it is shown.
-                Result2DFMMapsDataProvider dataProvider = (Result2DFMMapsDataProvider)this._result2DFMMapsEditor.DataProvider;
-                dataProvider.ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21FMContainer.ResultSpec.Result2DMapList);
                 this.splitContainerLeftRight.Panel1.Controls.Add(_result2DFMMapsEditor);
             }
             else
             {
-                Result2DMapsDataProvider dataProvider = (Result2DMapsDataProvider)this._result2DMapsEditor.DataProvider;
-                dataProvider.ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21Container.ResultSpec.Result2DMapList);
                 this.splitContainerLeftRight.Panel1.Controls.Add(_result2DMapsEditor);
             }
             

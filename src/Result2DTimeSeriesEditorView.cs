@@ -171,16 +171,16 @@ namespace LANNOLOR.Amelia.Flooding
 
             _presenter.FloodingDataContainer.Domain2DTypeChanged += FloodingDataContainer_Domain2DTypeChanged;
 
-            // Only the editor about to be shown gets fresh raw data. The other keeps its old list
-            // until a later restore picks it.
+            // Both editors get fresh raw data, so either one shows the current lists when a later
+            // type change swaps it in.
+            (_result2DFMTimeSeriesEditor.DataProvider as Result2DFMTimeSeriesDataProvider).ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21FMContainer.ResultSpec.Result2DTimeSeriesList);
+            (_result2DTimeSeriesEditor.DataProvider as Result2DTimeSeriesDataProvider).ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21Container.ResultSpec.Result2DTimeSeriesList);
             if (_presenter.FloodingDataContainer.Domain2DType == 4)
             {
-                (_result2DFMTimeSeriesEditor.DataProvider as Result2DFMTimeSeriesDataProvider).ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21FMContainer.ResultSpec.Result2DTimeSeriesList);
                 splitContainerLeftRight.Panel1.Controls.Add(_result2DFMTimeSeriesEditor);
             }
             else
             {
-                (_result2DTimeSeriesEditor.DataProvider as Result2DTimeSeriesDataProvider).ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21Container.ResultSpec.Result2DTimeSeriesList);
                 splitContainerLeftRight.Panel1.Controls.Add(_result2DTimeSeriesEditor);
             }
 
@@ -196,7 +196,14 @@ namespace LANNOLOR.Amelia.Flooding
             {
                 if (_presenter != null)
                 {
+                    _presenter.FloodingDataContainer.Domain2DTypeChanged -= FloodingDataContainer_Domain2DTypeChanged;
                     _presenter.Dispose();
+                }
+                // The editor not in the panel is not disposed with it.
+                if (_result2DTimeSeriesEditor != null)
+                {
+                    _result2DTimeSeriesEditor.Dispose();
+                    _result2DFMTimeSeriesEditor.Dispose();
                 }
                 components.Dispose();
             }

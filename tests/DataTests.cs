@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using LANNOLOR.Amelia.DataModule.Interface.DataType;
 using LANNOLOR.Amelia.Infrastructure.Interface;
 using LANNOLOR.Amelia.Infrastructure.Interface.Enum;
+using LANNOLOR.Amelia.Navigator.Interface.Services;
 using LANNOLOR.Flooding.GUI;
 using LANNOLOR.Flooding.GUI.Flow2DBoundaryEditor;
 using LANNOLOR.Flooding.GUI.Result2DFMMapsEditor;
@@ -65,6 +66,7 @@ namespace FloodingTests
                 data.Domain2DType = DomainType2D.Flexible;
                 var maps = shell.Editor<Control>("Result2DMapsEditorView");
                 var series = shell.Editor<Control>("Result2DTimeSeriesEditorView");
+                Control fmMaps = maps.Shown(), fmSeries = series.Shown();
                 Assert.IsType<Result2DFMMapsEditor>(maps.Shown());
                 Assert.Same(data.M21FMContainer.ResultSpec.Result2DMapList, ((ResultListEditor)maps.Shown()).DataProvider.List);
                 Assert.IsType<Result2DFMTimeSeriesEditor>(series.Shown());
@@ -76,6 +78,14 @@ namespace FloodingTests
                 Assert.Same(data.M21Container.ResultSpec.Result2DMapList, ((ResultListEditor)maps.Shown()).DataProvider.List);
                 Assert.IsType<Result2DTimeSeriesEditor>(series.Shown());
                 Assert.Same(data.M21Container.ResultSpec.Result2DTimeSeriesList, ((ResultListEditor)series.Shown()).DataProvider.List);
+
+                // Closed editors no longer follow the type.
+                maps.FindForm().Close();
+                series.FindForm().Close();
+                Application.DoEvents();
+                data.Domain2DType = DomainType2D.Flexible;
+                Assert.Null(fmMaps.Parent);
+                Assert.Null(fmSeries.Parent);
             }
         }
 
@@ -117,7 +127,7 @@ namespace FloodingTests
         }
 
         [Fact]
-        public void SavingWith2DOverlandFlowOffDeletesTheFloodingFolder()
+        public void SavingWith2DOverlandFlowOffDeletesTheFloodingFolderAndOnAgainWritesTheData()
         {
             string project = Shells.NewProject();
             string folder = Path.Combine(Path.GetDirectoryName(project), "net");
@@ -131,6 +141,36 @@ namespace FloodingTests
                 shell.SaveProject(project);
 
                 Assert.False(Directory.Exists(folder));
+
+                shell.OpenProject(project);
+                shell.SetupData.Modules.Enable2DOverland = true;
+                shell.SaveProject(project);
+
+                Assert.True(XElement.Load(Path.Combine(folder, "Flooding.xml")).HasElements);
+            }
+        }
+
+        [Fact]
+        public void WithoutAModulesNodeSavingLeavesTheFloodingFolderAnd2DIsOff()
+        {
+            string project = Shells.NewProject();
+            using (var shell = Shells.Start(project))
+            {
+                shell.SaveProject(project);
+                shell.RootWorkItem.Services.Add<ISetupDataAccessor>(new NoModulesNode());
+
+                shell.SaveProject(project);
+
+                Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(project), "net", "Flooding.xml")));
+                Assert.False(shell.Service().Flooding2DEnabled);
+            }
+        }
+
+        private class NoModulesNode : ISetupDataAccessor
+        {
+            public object GetBackNodeData(string nodeId)
+            {
+                return null;
             }
         }
 
@@ -144,6 +184,7 @@ namespace FloodingTests
                 shell.Service().FloodingDataReady += (sender, e) => ready.Add(e.Data);
                 var boundaries = shell.Editor<Control>("Flow2DBoundaryEditorView").All<Flow2DBoundaryControl>().Single();
                 var maps = shell.Editor<Control>("Result2DMapsEditorView");
+                var series = shell.Editor<Control>("Result2DTimeSeriesEditorView");
 
                 shell.SetActiveModel(MUModelOption.Model1D);
                 Assert.Empty(ready);
@@ -155,6 +196,11 @@ namespace FloodingTests
                 Assert.Same(after, shell.Service().FloodingDataContainer);
                 Assert.Same(after, boundaries.FloodingDataContainer);
                 Assert.Same(after.M21FMContainer.ResultSpec.Result2DMapList, ((ResultListEditor)maps.Shown()).DataProvider.List);
+
+                // The editor swapped in after the reload shows the reloaded data too.
+                after.Domain2DType = DomainType2D.Rectangular;
+                Assert.Same(after.M21Container.ResultSpec.Result2DMapList, ((ResultListEditor)maps.Shown()).DataProvider.List);
+                Assert.Same(after.M21Container.ResultSpec.Result2DTimeSeriesList, ((ResultListEditor)series.Shown()).DataProvider.List);
             }
         }
 

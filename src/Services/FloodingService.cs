@@ -97,12 +97,12 @@ namespace LANNOLOR.Amelia.Flooding.Services
         {
             get
             {
-                // Returns false when no setup accessor is registered; a missing Modules node makes
-                // the cast yield null and the property access throw.
+                // Returns false when no setup accessor is registered or it has no Modules node.
                 var setupDataAccessor = _workItem.Services.Get<ISetupDataAccessor>();
                 if (setupDataAccessor == null) return false;
 
                 var projectData = setupDataAccessor.GetBackNodeData(StandardModuleDataNodeId.Modules.ToString());
+                if (projectData == null) return false;
                 var projectSimulationModule = (ProjectSimulationModule) projectData;
                 return projectSimulationModule.Enable2DOverland;
             }
@@ -225,6 +225,7 @@ namespace LANNOLOR.Amelia.Flooding.Services
             if (setupDataAccessor == null) return;
 
             var projectData = setupDataAccessor.GetBackNodeData(StandardModuleDataNodeId.Modules.ToString());
+            if (projectData == null) return;
             var projectSimulationModule = (ProjectSimulationModule)projectData;
 
             if (projectSimulationModule.Enable2DOverland)
@@ -246,7 +247,7 @@ namespace LANNOLOR.Amelia.Flooding.Services
                     // of a new project.
                     FloodingManager.ProjectFilePath = projecFilePath;
                 }
-                FloodingManager.SaveFloodingData(_floodingDataContainer);
+                FloodingManager.SaveFloodingData(FloodingDataContainer);
             }
             else
             {
