@@ -12,8 +12,9 @@ using Microsoft.Practices.ObjectBuilder;
 namespace LANNOLOR.Amelia.Flooding
 {
     /// <summary>
-    /// Hosts one of two editors in the left panel: the flexible-mesh editor when Domain2DType is 4,
-    /// otherwise the grid editor. Both are built once and swapped as the type changes.
+    /// Hosts one of two editors in the left panel: the flexible-mesh editor when Domain2DType is
+    /// DomainType2D.Flexible, otherwise the grid editor. Both are built once and swapped as the
+    /// type changes.
     /// </summary>
     [SmartPart]
 	public class Result2DTimeSeriesEditorView: EditorBase, IResult2DTimeSeriesEditorView
@@ -123,9 +124,9 @@ namespace LANNOLOR.Amelia.Flooding
                                             };
 
 
-            // Type 4 selects the flexible-mesh editor; any other value falls back to the grid
-            // editor.
-            if (_presenter.FloodingDataContainer.Domain2DType == 4)
+            // The flexible type selects the flexible-mesh editor; any other value falls back to the
+            // grid editor.
+            if (_presenter.FloodingDataContainer.Domain2DType == DomainType2D.Flexible)
             {
                 splitContainerLeftRight.Panel1.Controls.Add(_result2DFMTimeSeriesEditor);
             }
@@ -140,7 +141,7 @@ namespace LANNOLOR.Amelia.Flooding
             // Clearing first keeps exactly one editor in the panel; without it, each type change
             // would stack another control.
             splitContainerLeftRight.Panel1.Controls.Clear();
-            if (_presenter.FloodingDataContainer.Domain2DType == 4)
+            if (_presenter.FloodingDataContainer.Domain2DType == DomainType2D.Flexible)
             {
                 splitContainerLeftRight.Panel1.Controls.Add(_result2DFMTimeSeriesEditor);
             }
@@ -175,7 +176,7 @@ namespace LANNOLOR.Amelia.Flooding
             // type change swaps it in.
             (_result2DFMTimeSeriesEditor.DataProvider as Result2DFMTimeSeriesDataProvider).ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21FMContainer.ResultSpec.Result2DTimeSeriesList);
             (_result2DTimeSeriesEditor.DataProvider as Result2DTimeSeriesDataProvider).ResetRawData(_presenter.FloodingDataContainer, _presenter.FloodingDataContainer.M21Container.ResultSpec.Result2DTimeSeriesList);
-            if (_presenter.FloodingDataContainer.Domain2DType == 4)
+            if (_presenter.FloodingDataContainer.Domain2DType == DomainType2D.Flexible)
             {
                 splitContainerLeftRight.Panel1.Controls.Add(_result2DFMTimeSeriesEditor);
             }
