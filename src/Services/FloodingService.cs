@@ -193,7 +193,7 @@ namespace LANNOLOR.Amelia.Flooding.Services
             CreateM1dXFile();
         }
 
-        public void LoadFloodingData(string projecFilePath)
+        public void LoadFloodingData(string projectFilePath)
         {
             // need to get setup data
             var setupDataAccessor = _workItem.Services.Get<ISetupDataAccessor>(true);
@@ -204,7 +204,7 @@ namespace LANNOLOR.Amelia.Flooding.Services
 
             // if not flood/dry calculation, do not load data
             _floodingDataContainer = null;
-            FloodingManager.ProjectFilePath = projecFilePath;
+            FloodingManager.ProjectFilePath = projectFilePath;
             if (projectSimulationModule.Enable2DOverland)
             {
                 _floodingDataContainer = FloodingManager.LoadFloodingData();
@@ -218,7 +218,7 @@ namespace LANNOLOR.Amelia.Flooding.Services
             }
         }
 
-        public void SaveFloodingData(string projecFilePath)
+        public void SaveFloodingData(string projectFilePath)
         {
             // need to get setup data
             var setupDataAccessor = WorkItem.Services.Get<ISetupDataAccessor>();
@@ -245,7 +245,7 @@ namespace LANNOLOR.Amelia.Flooding.Services
                 {
                     // The path is set only when no folder exists yet, for example on a first save
                     // of a new project.
-                    FloodingManager.ProjectFilePath = projecFilePath;
+                    FloodingManager.ProjectFilePath = projectFilePath;
                 }
                 FloodingManager.SaveFloodingData(FloodingDataContainer);
             }
