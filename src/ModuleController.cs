@@ -110,7 +110,7 @@ namespace LANNOLOR.Amelia.Flooding
 
                     // The view must implement ISmartPartInfoProvider or this cast throws.
                     var smartPartInfo = ((ISmartPartInfoProvider)floodingEditor).GetSmartPartInfo(typeof(SmartPartInfo));
-                    ((IWorkspace)WorkItem.Workspaces["ShellMdiContentWorkspace"]).ApplySmartPartInfo(singleEditorsWorkspace, smartPartInfo);
+                    WorkItem.Workspaces["ShellMdiContentWorkspace"].ApplySmartPartInfo(singleEditorsWorkspace, smartPartInfo);
                 }
                 else
 	                WorkItem.Workspaces["ShellMdiContentWorkspace"].Show(floodingEditor);
