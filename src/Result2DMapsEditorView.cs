@@ -45,7 +45,8 @@ namespace LANNOLOR.Amelia.Flooding
 					_presenter.FloodingDataContainer.Domain2DTypeChanged -= FloodingDataContainer_Domain2DTypeChanged;
 					_presenter.Dispose();
 				}
-				// The editor not in the panel is not disposed with it.
+				// Both editors are disposed here, since the one not in the panel is not disposed
+				// with it.
 				if (_result2DMapsEditor != null)
 				{
 					_result2DMapsEditor.Dispose();
